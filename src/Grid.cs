@@ -194,10 +194,11 @@ public class Grid : MonoBehaviour
     {
         int[] listLine = new int[col];
         // New ball pickups = level - sizeBall - sizeBallGif, capped at col - 1 and at 4; e.g.
-        // level 6, sizeBall 2, 1 on board: 3 new ones. A negative result places none but also
-        // lowers sizeBallGif.
+        // level 6, sizeBall 2, 1 on board: 3 new ones. A negative result places none and leaves
+        // sizeBallGif as it is.
         int gifSize = Mathf.Min(level - sizeBall - sizeBallGif, col - 1);
         gifSize = Mathf.Min(gifSize, 4);
+        gifSize = Mathf.Max(gifSize, 0);
         sizeBallGif += gifSize;
         int sizeStar = 0;
         int sizeBrick = 0;

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Scene root that the scripts reach the scene's controllers through.
+/// </summary>
+public class MainObjControl : MonoBehaviour
+{
+    public static MainObjControl Instant;
+    public CameraController camCtr;
+    public GifController gifCtr;
+    public BoomController boomCtr;
+    public Grid grid;
+
+    private void Awake()
+    {
+        Instant = this;
+    }
+}
