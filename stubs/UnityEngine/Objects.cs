@@ -117,8 +117,8 @@ namespace UnityEngine
         /// </summary>
         public void StartCoroutine(IEnumerator routine)
         {
-            Routine started = new Routine { steps = routine };
-            if (started.Next()) routines.Add(started);
+            Routine running = new Routine { steps = routine };
+            if (running.Next()) routines.Add(running);
         }
 
         /// <summary>
