@@ -32,10 +32,10 @@ public class Grid : MonoBehaviour
         listPos = new Vector2[row, col];
         // Sorting order counts down from -1 so each newer brick draws behind every older one.
         brickLayer = -1;     
-        CreatMap();
+        CreateMap();
     }
 
-    void CreatMap()
+    void CreateMap()
     {
         // Board width is twice camCtr.screenWidth, and 96.5% of it is split across seven brick
         // widths.
@@ -128,7 +128,7 @@ public class Grid : MonoBehaviour
         int point = 0;
         // Double-point bricks appear when Random.value exceeds this threshold, so a lower value
         // means more of them.
-        float probibabilyDouble = DoubleWithLevel();
+        float probabilityDouble = DoubleWithLevel();
         int maxDouble = DoubleMaxWithLevel();
 
         // Filled right to left, so within one line bricks further left get the later (lower)
@@ -148,7 +148,7 @@ public class Grid : MonoBehaviour
                 bool typeColor;
                 // Only from level 3 on, and at most maxDouble per line; e.g. level 5 gives a brick
                 // worth 10 instead of 5.
-                if (point < maxDouble && level > 2 && Random.value > probibabilyDouble)
+                if (point < maxDouble && level > 2 && Random.value > probabilityDouble)
                 {
                     pointBrick = level * 2;
                     point++;
