@@ -92,7 +92,7 @@ public static class Scene
     public static void Act(string line)
     {
         string[] word = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        Grid grid = MainObjControl.Instant.grid;
+        Grid grid = MainObjControl.Instance.grid;
         InGameScript inGame = MainCanvas.Main.inGameScript;
         bool asking = inGame.continuePanel.activeSelf;
         switch (word.Length > 0 ? word[0] : "")
@@ -129,7 +129,7 @@ public static class Scene
     /// </summary>
     public static string Show()
     {
-        Grid grid = MainObjControl.Instant.grid;
+        Grid grid = MainObjControl.Instance.grid;
         InGameScript inGame = MainCanvas.Main.inGameScript;
         StringBuilder board = new StringBuilder();
         for (int i = grid.row - 1; i >= 0; i--)

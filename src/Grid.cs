@@ -39,7 +39,7 @@ public class Grid : MonoBehaviour
     {
         // Board width is twice camCtr.screenWidth, and 96.5% of it is split across seven brick
         // widths.
-        screenWidth = MainObjControl.Instant.camCtr.screenWidth * 2f;
+        screenWidth = MainObjControl.Instance.camCtr.screenWidth * 2f;
         float brickWidth = screenWidth * 0.965f / 7f;
         brickScale = new Vector2(brickWidth, 1.06f);
         brickPrefab.transform.localScale = brickScale;
@@ -165,7 +165,7 @@ public class Grid : MonoBehaviour
             }
             else if (listLine[i] == 2)
             {
-                GameObject go = MainObjControl.Instant.gifCtr.GetBall();
+                GameObject go = MainObjControl.Instance.gifCtr.GetBall();
                 go.transform.position = listPos[row - 1, i];
                 
                 Unit unit = go.GetComponent<Unit>();
@@ -177,7 +177,7 @@ public class Grid : MonoBehaviour
             }
             else if (listLine[i] == 3)
             {
-                GameObject go = MainObjControl.Instant.gifCtr.GetStar();
+                GameObject go = MainObjControl.Instance.gifCtr.GetStar();
                 go.transform.position = listPos[row - 1, i];
                
                 Unit unit = go.GetComponent<Unit>();
@@ -308,7 +308,7 @@ public class Grid : MonoBehaviour
                 if (map[0, i].type == Unit.Type.BallGif)
                 {
                     map[0, i].gameObject.SetActive(false);
-                    MainObjControl.Instant.gifCtr.SetBall(map[0, i].gameObject);
+                    MainObjControl.Instance.gifCtr.SetBall(map[0, i].gameObject);
                     map[0, i] = null;
                     // Keeps the count of ball pickups on the board that GetListLine relies on.
                     sizeBallGif--;
@@ -317,7 +317,7 @@ public class Grid : MonoBehaviour
                 else if (map[0, i].type == Unit.Type.StarGif)
                 {
                     map[0, i].gameObject.SetActive(false);
-                    MainObjControl.Instant.gifCtr.SetStar(map[0, i].gameObject);
+                    MainObjControl.Instance.gifCtr.SetStar(map[0, i].gameObject);
                     map[0, i] = null;
                     
                 }
@@ -389,14 +389,14 @@ public class Grid : MonoBehaviour
                     if (map[i, j].type == Unit.Type.BallGif)
                     {
                         map[i, j].gameObject.SetActive(false);
-                        MainObjControl.Instant.gifCtr.SetBall(map[i, j].gameObject);
+                        MainObjControl.Instance.gifCtr.SetBall(map[i, j].gameObject);
                         sizeBallGif--;
                     }
 
                     else if (map[i, j].type == Unit.Type.StarGif)
                     {
                         map[i, j].gameObject.SetActive(false);
-                        MainObjControl.Instant.gifCtr.SetStar(map[i, j].gameObject);
+                        MainObjControl.Instance.gifCtr.SetStar(map[i, j].gameObject);
                     }
                     else
                     {
@@ -442,11 +442,11 @@ public class Grid : MonoBehaviour
                     map[i, j].gameObject.SetActive(false);
                     if (map[i, j].type == Unit.Type.BallGif)
                     {
-                        MainObjControl.Instant.gifCtr.SetBall(map[i, j].gameObject);
+                        MainObjControl.Instance.gifCtr.SetBall(map[i, j].gameObject);
                     }
                     else if (map[i, j].type == Unit.Type.StarGif)
                     {
-                        MainObjControl.Instant.gifCtr.SetStar(map[i, j].gameObject);
+                        MainObjControl.Instance.gifCtr.SetStar(map[i, j].gameObject);
                     }
                     else
                     {

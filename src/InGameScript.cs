@@ -51,6 +51,6 @@ public class InGameScript : MonoBehaviour
     void Continue()
     {
         continuePanel.SetActive(false);
-        MainObjControl.Instant.grid.PlayAgain();
+        MainObjControl.Instance.grid.PlayAgain();
     }
 }

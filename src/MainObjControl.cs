@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class MainObjControl : MonoBehaviour
 {
-    public static MainObjControl Instant;
+    public static MainObjControl Instance;
     public CameraController camCtr;
     public GifController gifCtr;
     public BoomController boomCtr;
@@ -13,6 +13,6 @@ public class MainObjControl : MonoBehaviour
 
     private void Awake()
     {
-        Instant = this;
+        Instance = this;
     }
 }

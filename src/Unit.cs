@@ -20,7 +20,7 @@ public class Unit : MonoBehaviour {
 
     private void Awake()
     {
-        grid = MainObjControl.Instant.grid;
+        grid = MainObjControl.Instance.grid;
         spriteRender = GetComponent<SpriteRenderer>();
     }
 
@@ -69,7 +69,7 @@ public class Unit : MonoBehaviour {
         gameObject.SetActive(false);
         grid.SetBrick(this);
         grid.map[row, col] = null;
-        MainObjControl.Instant.boomCtr.ShowBoom(transform.position,spriteRender.color);
+        MainObjControl.Instance.boomCtr.ShowBoom(transform.position,spriteRender.color);
     }
 
     /// <summary>
@@ -79,7 +79,7 @@ public class Unit : MonoBehaviour {
     {
         gameObject.SetActive(false);
         grid.SetBrick(this);
-        MainObjControl.Instant.boomCtr.ShowBoom(transform.position, spriteRender.color);
+        MainObjControl.Instance.boomCtr.ShowBoom(transform.position, spriteRender.color);
     }
 
     public void SetPoint(int newPoint, bool typeColor)

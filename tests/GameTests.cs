@@ -14,7 +14,7 @@ public class GameTests
 
     static Grid Board()
     {
-        return MainObjControl.Instant.grid;
+        return MainObjControl.Instance.grid;
     }
 
     static Unit[] Row(int row)
@@ -46,7 +46,7 @@ public class GameTests
     public void StartLaysOutSevenCentredColumnsFromTheCameraWidth()
     {
         Scene.Build(0);
-        Camera cam = MainObjControl.Instant.camCtr.GetComponent<Camera>();
+        Camera cam = MainObjControl.Instance.camCtr.GetComponent<Camera>();
         float brickWidth = cam.orthographicSize * cam.aspect * 2f * 0.965f / 7f;
         Assert.Equal(brickWidth, Board().brickPrefab.transform.localScale.x, 4);
         Assert.Equal(0f, Board().listPos[4, 3].x, 4);
@@ -138,7 +138,7 @@ public class GameTests
         Assert.Null(Board().map[7, brick.col]);
         Assert.False(brick.gameObject.activeSelf);
         Assert.Contains(brick, Board().listBrickDisable);
-        GameObject boom = MainObjControl.Instant.boomCtr.listBoom.Single();
+        GameObject boom = MainObjControl.Instance.boomCtr.listBoom.Single();
         Assert.Equal(color, boom.GetComponent<SpriteRenderer>().color);
         Assert.False(boom.activeSelf);
         Assert.Empty(Sounds(() => Scene.Act("hit 7 " + pickup.col)));
