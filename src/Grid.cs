@@ -99,7 +99,7 @@ public class Grid : MonoBehaviour
             MainState.SetState(MainState.State.GameOver);
         }
 
-        MainCanvas.Main.inGameScript.SetLeveltext(level);
+        MainCanvas.Main.inGameScript.SetLevelText(level);
         
         // Level 1 builds and moves in the same frame, with no delay.
         if (level!=1)             

@@ -14,7 +14,7 @@ public class InGameScript : MonoBehaviour
     public GameObject adButton;
     private int starCost;
 
-    public void SetLeveltext(int level)
+    public void SetLevelText(int level)
     {
         levelText.text = level.ToString();
     }
