@@ -51,7 +51,7 @@ public class Grid : MonoBehaviour
             {
                 // Centres column j around x = 0, then adds (j - 3) * offsetX so the gap between
                 // bricks grows with their width; the centring at j = 3 assumes seven columns.
-                listPos[i,j] = new Vector2((float)((j - 0.5f * col + 0.5f)+(j-3) * offsetX), i + i*offsetY);
+                listPos[i,j] = new Vector2((j - 0.5f * col + 0.5f)+(j-3) * offsetX, i + i*offsetY);
             }
         }
     }
@@ -168,9 +168,7 @@ public class Grid : MonoBehaviour
                 GameObject go = MainObjControl.Instance.gifCtr.GetBall();
                 go.transform.position = listPos[row - 1, i];
                 
-                Unit unit = go.GetComponent<Unit>();
-               
-                map[row - 1, i] = unit;
+                map[row - 1, i] = go.GetComponent<Unit>();
                 map[row - 1, i].row = row - 1;
                 map[row - 1, i].col = i;
                 map[row - 1, i].type = Unit.Type.BallGif;
@@ -180,9 +178,7 @@ public class Grid : MonoBehaviour
                 GameObject go = MainObjControl.Instance.gifCtr.GetStar();
                 go.transform.position = listPos[row - 1, i];
                
-                Unit unit = go.GetComponent<Unit>();
-                
-                map[row - 1, i] = unit;
+                map[row - 1, i] = go.GetComponent<Unit>();
                 map[row - 1, i].row = row - 1;
                 map[row - 1, i].col = i;
                 map[row - 1, i].type = Unit.Type.StarGif;
@@ -216,8 +212,7 @@ public class Grid : MonoBehaviour
                 }
                 else
                 {
-                    float randWithLevel = RandWithLevel();
-                    if (Random.value > randWithLevel)
+                    if (Random.value > RandWithLevel())
                     {
                         // An 8% chance per filled cell for a star from level 2 on; the check
                         // sizeStar <= 2 still allows a third.
